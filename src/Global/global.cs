@@ -1,0 +1,75 @@
+using System;
+using System.Windows.Forms;
+using System.IO;
+using System.Reflection;
+
+
+namespace Global
+{
+    public class global
+    {
+
+        public static bool wait = false;
+        public static string globNotify;
+        public static string whichAbc; //the dialer full abc or just str
+        public static bool checkByLast; //check words by last or by first
+        public static string[] DialerKeys; // the dialer abc
+        public static bool registered;//reminder or not
+        public static string whichAbcSms; //the dialer full abc or just str
+        public static string capsAbc; //signs for uppercase alternate
+        public static string[] abcFull;//newSms abc
+        public static string[] OtherDialerKeys;//dialer extra signs
+        public static string[] smsLang;//Sms Extra
+
+        /// <summary>
+        /// Ends with a backslash so a file name can be appended directly, as in path +
+        /// "ExtendedPhone.exe".
+        /// </summary>
+        public static string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\";
+
+        /// <summary>
+        /// Loads every setting from one registry key; any missing value makes ToString throw, and
+        /// the catch exits the program. Fields read before the failure keep their new values.
+        /// </summary>
+        public static void getConfig()
+        {
+            try
+            {
+                MyRegistry.RegistryKey eArray = MyRegistry.Registry.LocalMachine.OpenSubKey("ControlPanel\\ExtendedPhone");
+                global.whichAbc = eArray.GetValue("dialerAbc").ToString();
+                global.checkByLast = Convert.ToBoolean(eArray.GetValue("chByLast"));
+                // The value named by "dialerAbc" holds the name of another value, so whichAbc must
+                // be read first. The same applies to "smsAbc".
+                String abcStr = eArray.GetValue(global.whichAbc).ToString();
+                global.DialerKeys = abcStr.Split(',');
+                global.whichAbcSms = eArray.GetValue("smsAbc").ToString();
+                String abcStr1 = eArray.GetValue(global.whichAbcSms).ToString();
+                global.abcFull = abcStr1.Split(',');
+                global.capsAbc = eArray.GetValue("capsSigns").ToString();
+                String abcStr2 = eArray.GetValue("other").ToString();
+                global.OtherDialerKeys = abcStr2.Split(',');
+                String abcStr3 = eArray.GetValue("otherSms").ToString();
+                global.smsLang = abcStr3.Split(',');
+                global.globNotify = eArray.GetValue("smsReport").ToString();
+            }
+            catch
+            {
+                MessageBox.Show("Registry corrupted.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+                Application.Exit();
+            }
+        }
+        /// <summary>
+        /// Starts ExtendedPhone.exe from this assembly's folder and shows the native error code if
+        /// CreateProcess reports failure.
+        /// </summary>
+        public static void showParent()
+        {
+
+            GarleNix.openContacts.ProcessInfo pi = new GarleNix.openContacts.ProcessInfo();
+            if (!GarleNix.openContacts.CreateProcess(global.path + "ExtendedPhone.exe", "", pi))
+            {
+                System.Windows.Forms.MessageBox.Show("Failed! System Error = " + GarleNix.openContacts.GetLastError().ToString(), "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button1);
+            }
+        }
+    }
+}
