@@ -186,9 +186,9 @@ namespace GarleNix
 
 		private void Form1_Load(object sender, System.EventArgs e)
 		{
-            // Assigns as well as tests: the registered flag takes the result of KeyExists before
-            // the branch is chosen.
-            if (Global.global.registered = KeyExists())
+            // Assigns as well as tests: the registered flag takes the result of KeyExists, and the
+            // trial check and the Register menu apply while not registered.
+            if (!(Global.global.registered = KeyExists()))
             {
                 RegistryKey registryKey = Registry.LocalMachine.OpenSubKey("ControlPanel\\Phone");
                 int t1 = Convert.ToInt32(registryKey.GetValue("dt").ToString());
@@ -198,7 +198,7 @@ namespace GarleNix
                 // unsigned value, and the renewal form is shown instead of the main form.
                 if ((uint)(t2 - t1) > 15)
                 {
-                    reg renew = new reg();
+                    RegistrationForm renew = new RegistrationForm();
                     renew.Show();
                     // Returning here skips all control, button and contact loading, so the main
                     // form stays empty.
@@ -231,9 +231,9 @@ namespace GarleNix
 			{
                 namesArray[i] = new ButtonEx();
                 namesArray[i].Bounds = new Rectangle(0, i * 40, 84, 41);
-				namesArray[i].BackgroundImage=new Bitmap(Global.global.path+"Skin\\spd_dlrbtn.gif");
+				namesArray[i].BackgroundImage=new Bitmap(Global.global.path+"Skin/spd_dlrbtn.gif");
 				namesArray[i].TextAlign=OpenNETCF.Drawing.ContentAlignment.MiddleLeft;
-				namesArray[i].BackgroundImagePressed=new Bitmap(Global.global.path+"Skin\\spd_dlrbtnd.gif");
+				namesArray[i].BackgroundImagePressed=new Bitmap(Global.global.path+"Skin/spd_dlrbtnd.gif");
 				namesArray[i].Font = new System.Drawing.Font("Rockwell Condensed", 9.0F, System.Drawing.FontStyle.Bold);
 				namesArray[i].ForeColor = System.Drawing.Color.FromArgb(((System.Byte)(255)), ((System.Byte)(255)), ((System.Byte)(255)));
 				namesArray[i].BorderStyle=System.Windows.Forms.BorderStyle.None;
@@ -316,8 +316,8 @@ namespace GarleNix
 				this.namesArray[i].Text="";
             }
 
-            // Restores the labels of keys 2 to 8 from abc.
-            for (int i = 2; i < 9; i++)
+            // Restores the labels of keys 2 to 9 from abc.
+            for (int i = 2; i < 10; i++)
 			{
 				btnArray[i].Text=Global.global.abc[i];
 			}
@@ -441,8 +441,8 @@ namespace GarleNix
 				btnArray[i/2] = new ButtonEx();
 				btnArray[i/2].Bounds = new Rectangle(size[i], size[i+1], 52, 41);
 				btnArray[i/2].BorderStyle=System.Windows.Forms.BorderStyle.None;
-				btnArray[i/2].BackgroundImage=new Bitmap(Global.global.path+"Skin\\number.gif");
-				btnArray[i/2].BackgroundImagePressed=new Bitmap(Global.global.path+"Skin\\numberd.gif");
+				btnArray[i/2].BackgroundImage=new Bitmap(Global.global.path+"Skin/number.gif");
+				btnArray[i/2].BackgroundImagePressed=new Bitmap(Global.global.path+"Skin/numberd.gif");
 				btnArray[i/2].Font = new System.Drawing.Font("Rockwell Condensed", 10.0F, System.Drawing.FontStyle.Bold);
 				btnArray[i/2].ForeColor = System.Drawing.Color.FromArgb(((System.Byte)(255)), ((System.Byte)(255)), ((System.Byte)(255)));
 				btnArray[i/2].Parent=this.numPad;
@@ -471,8 +471,8 @@ namespace GarleNix
             btnArray[folderContactsConst].Click += new EventHandler(this.call);
 			btnArray[folderContactsConst].Text="Call";
 			btnArray[folderContactsConst].Size=new System.Drawing.Size(84, 41);
-			btnArray[folderContactsConst].BackgroundImage=new Bitmap(Global.global.path+"Skin\\call.gif");
-			btnArray[folderContactsConst].BackgroundImagePressed=new Bitmap(Global.global.path+"Skin\\end.gif");
+			btnArray[folderContactsConst].BackgroundImage=new Bitmap(Global.global.path+"Skin/call.gif");
+			btnArray[folderContactsConst].BackgroundImagePressed=new Bitmap(Global.global.path+"Skin/end.gif");
 			// This button is added to contactsPad before the name buttons are. So contactsPad
 			// index 0 is Call and names sit at 1 to 3, which nameClick relies on.
 			btnArray[folderContactsConst].Parent=this.contactsPad;
@@ -487,8 +487,8 @@ namespace GarleNix
 
             btnArray[13].Click += new EventHandler(this.bkspClick);
 			btnArray[13].ContextMenu=this.contextMenu1;
-			btnArray[13].BackgroundImage=new Bitmap(Global.global.path+"Skin\\back.gif");
-			btnArray[13].BackgroundImagePressed=new Bitmap(Global.global.path+"Skin\\backd.gif");
+			btnArray[13].BackgroundImage=new Bitmap(Global.global.path+"Skin/back.gif");
+			btnArray[13].BackgroundImagePressed=new Bitmap(Global.global.path+"Skin/backd.gif");
 			btnArray[13].Parent=this.panel1;
 		}
 
@@ -857,7 +857,7 @@ namespace GarleNix
 
         private void register_Click(object sender, System.EventArgs e)
         {
-            reg regForm = new reg();
+            RegistrationForm regForm = new RegistrationForm();
             regForm.Show();
         }
 

@@ -3,7 +3,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using OpenNETCF.Win32;
 
 using sound;
 
@@ -199,9 +198,9 @@ namespace GarleNix
 							
 		
 			// The path is concatenated directly, so Global.global.path must end with a separator.
-			contDetButton[0].BackgroundImage = new Bitmap(path + @"Skin\mob.jpg");
-			contDetButton[1].BackgroundImage = new Bitmap(path + @"Skin\home.jpg");
-			contDetButton[2].BackgroundImage = new Bitmap(path + @"Skin\business.jpg");
+			contDetButton[0].BackgroundImage = new Bitmap(path + "Skin/mob.jpg");
+			contDetButton[1].BackgroundImage = new Bitmap(path + "Skin/home.jpg");
+			contDetButton[2].BackgroundImage = new Bitmap(path + "Skin/business.jpg");
 
 
 			ButtonEx[] smsButtons = new ButtonEx[3];

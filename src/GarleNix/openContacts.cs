@@ -46,6 +46,7 @@ namespace GarleNix
 		/// <summary>
 		/// Field order matches PROCESS_INFORMATION: two handles, then two ids.
 		/// </summary>
+		[StructLayout(LayoutKind.Sequential)]
 		public class ProcessInfo
 		{
 			public IntPtr hProcess;

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using OpenNETCF.Windows.Forms;
-using MyButton;
 using MyRegistry;
 
 
@@ -101,15 +100,15 @@ namespace GarleNix
 			button1 = new OpenNETCF.Windows.Forms.ButtonEx();
 			send.Bounds = new Rectangle(146, 0, 45, 30);
 			send.Text = "Send";
-			send.BackgroundImage = new Bitmap(Global.global.path + "Skin\\btn.gif");
-			send.BackgroundImagePressed = new Bitmap(Global.global.path + "Skin\\btnd.gif");
+			send.BackgroundImage = new Bitmap(Global.global.path + "Skin/btn.gif");
+			send.BackgroundImagePressed = new Bitmap(Global.global.path + "Skin/btnd.gif");
 			send.ForeColor = Color.FromArgb(255, 255, 255);
 			send.Click += new EventHandler(this.snd);
 			send.Parent = this;
 			button1.Bounds = new Rectangle(192, 0, 48, 30);
 			button1.Text = "Dismiss";
-			button1.BackgroundImage = new Bitmap(Global.global.path + "Skin\\btn.gif");
-			button1.BackgroundImagePressed = new Bitmap(Global.global.path + "Skin\\btnd.gif");
+			button1.BackgroundImage = new Bitmap(Global.global.path + "Skin/btn.gif");
+			button1.BackgroundImagePressed = new Bitmap(Global.global.path + "Skin/btnd.gif");
 			button1.ForeColor = Color.FromArgb(255, 255, 255);
 			button1.Click += new EventHandler(this.button1_Click);
 			button1.Parent = this;
@@ -129,8 +128,8 @@ namespace GarleNix
 						qwerty[A] = new OpenNETCF.Windows.Forms.ButtonEx();
 						qwerty[A].Bounds = new Rectangle((x * 40), (A / 6) * 32, 40, 32);
 						qwerty[A].ForeColor = Color.FromArgb(255, 255, 255);
-						qwerty[A].BackgroundImage = new Bitmap(Global.global.path + "Skin\\btn.gif");
-						qwerty[A].BackgroundImagePressed = new Bitmap(Global.global.path + "Skin\\btnd.gif");
+						qwerty[A].BackgroundImage = new Bitmap(Global.global.path + "Skin/btn.gif");
+						qwerty[A].BackgroundImagePressed = new Bitmap(Global.global.path + "Skin/btnd.gif");
 						qwerty[A].BorderStyle = BorderStyle.None;
 						qwerty[A].Font = new Font("Comic Sans MS", 12, FontStyle.Bold);
 						qwerty[A].Click += new EventHandler(this.goTxt);
@@ -151,8 +150,8 @@ namespace GarleNix
                 qwerty[36].Bounds = new Rectangle(0, 193, 42, 31);                  
 				qwerty[36].ForeColor = Color.FromArgb(255, 255, 255);
 				qwerty[36].BorderStyle = BorderStyle.None;
-				qwerty[36].BackgroundImage = new Bitmap(Global.global.path + "Skin\\btn.gif");
-				qwerty[36].BackgroundImagePressed = new Bitmap(Global.global.path + "Skin\\btnd.gif");
+				qwerty[36].BackgroundImage = new Bitmap(Global.global.path + "Skin/btn.gif");
+				qwerty[36].BackgroundImagePressed = new Bitmap(Global.global.path + "Skin/btnd.gif");
 				qwerty[36].Text = "CpsL";
 				qwerty[36].Font = new Font("Comic Sans MS", 12, FontStyle.Bold);
 				qwerty[36].Click += new EventHandler (this.caps);
@@ -163,8 +162,8 @@ namespace GarleNix
 				qwerty[37].ForeColor = Color.FromArgb(255, 255, 255);
 				qwerty[37].Font = new Font("Comic Sans MS", 12, FontStyle.Bold);
 				qwerty[37].BorderStyle = BorderStyle.None;
-				qwerty[37].BackgroundImage = new Bitmap(Global.global.path + "Skin\\btn.gif");
-				qwerty[37].BackgroundImagePressed = new Bitmap(Global.global.path + "Skin\\btnd.gif");
+				qwerty[37].BackgroundImage = new Bitmap(Global.global.path + "Skin/btn.gif");
+				qwerty[37].BackgroundImagePressed = new Bitmap(Global.global.path + "Skin/btnd.gif");
 				qwerty[37].Text = "Space";
 				qwerty[37].Click += new EventHandler (this.space);
 				qwerty[37].Parent = panel1;
@@ -174,8 +173,8 @@ namespace GarleNix
 				qwerty[38].ForeColor = Color.FromArgb(255, 255, 255);
 				qwerty[38].Font = new Font("Comic Sans MS", 12, FontStyle.Bold);
 				qwerty[38].BorderStyle = BorderStyle.None;
-				qwerty[38].BackgroundImage = new Bitmap(Global.global.path + "Skin\\btn.gif");
-				qwerty[38].BackgroundImagePressed = new Bitmap(Global.global.path + "Skin\\btnd.gif");
+				qwerty[38].BackgroundImage = new Bitmap(Global.global.path + "Skin/btn.gif");
+				qwerty[38].BackgroundImagePressed = new Bitmap(Global.global.path + "Skin/btnd.gif");
 				qwerty[38].Text = "BkSp";
 				// Opening the context menu on Backspace clears the whole message.
 				qwerty[38].ContextMenu = contextMenu1;
@@ -187,8 +186,8 @@ namespace GarleNix
 				qwerty[39].ForeColor = Color.FromArgb(255, 255, 255);
 				qwerty[39].Font = new Font("Comic Sans MS", 12, FontStyle.Bold);
 				qwerty[39].BorderStyle = BorderStyle.None;
-				qwerty[39].BackgroundImage = new Bitmap(Global.global.path + "Skin\\btn.gif");
-				qwerty[39].BackgroundImagePressed = new Bitmap(Global.global.path + "Skin\\btnd.gif");
+				qwerty[39].BackgroundImage = new Bitmap(Global.global.path + "Skin/btn.gif");
+				qwerty[39].BackgroundImagePressed = new Bitmap(Global.global.path + "Skin/btnd.gif");
 				qwerty[39].Text = "Lang";
 				qwerty[39].Click += new EventHandler (this.language);
 				qwerty[39].Parent = panel1;

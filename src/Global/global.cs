@@ -13,7 +13,7 @@ namespace Global
         public static string globNotify;
         public static string whichAbc; //the dialer full abc or just str
         public static bool checkByLast; //check words by last or by first
-        public static string[] DialerKeys; // the dialer abc
+        public static string[] abc; // the dialer abc
         public static bool registered;//reminder or not
         public static string whichAbcSms; //the dialer full abc or just str
         public static string capsAbc; //signs for uppercase alternate
@@ -22,10 +22,10 @@ namespace Global
         public static string[] smsLang;//Sms Extra
 
         /// <summary>
-        /// Ends with a backslash so a file name can be appended directly, as in path +
+        /// Ends with the directory separator so a file name can be appended directly, as in path +
         /// "ExtendedPhone.exe".
         /// </summary>
-        public static string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\";
+        public static string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + Path.DirectorySeparatorChar;
 
         /// <summary>
         /// Loads every setting from one registry key; any missing value makes ToString throw, and
@@ -41,7 +41,7 @@ namespace Global
                 // The value named by "dialerAbc" holds the name of another value, so whichAbc must
                 // be read first. The same applies to "smsAbc".
                 String abcStr = eArray.GetValue(global.whichAbc).ToString();
-                global.DialerKeys = abcStr.Split(',');
+                global.abc = abcStr.Split(',');
                 global.whichAbcSms = eArray.GetValue("smsAbc").ToString();
                 String abcStr1 = eArray.GetValue(global.whichAbcSms).ToString();
                 global.abcFull = abcStr1.Split(',');

@@ -34,7 +34,7 @@ namespace Microsoft.Wireless
 				}
 				byte* currentPtr = ptrAddress;
 				pa.AddressType = (AddressType)Marshal.ReadInt32((IntPtr)currentPtr);
-				currentPtr += Marshal.SizeOf(pa.AddressType); //always 4 bytes
+				currentPtr += sizeof(AddressType); //always 4 bytes
 				pa.Address = Marshal.PtrToStringUni((IntPtr)currentPtr);
 			}
 			return pa;
