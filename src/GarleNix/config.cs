@@ -85,7 +85,7 @@ namespace GarleNix
             // lang
             // 
             this.lang.Location = new System.Drawing.Point(8, 150);
-            this.lang.Size = new System.Drawing.Size(222, 20);
+            this.lang.Size = new System.Drawing.Size(222, 24);
             this.lang.Text = "Language Layouts";
             this.lang.Click += new System.EventHandler(this.lang_Click);
             // 
