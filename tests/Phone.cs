@@ -98,12 +98,7 @@ static class Phone
     {
         for (int i = 0; i < 200 && !Get(done); i++)
             Thread.Sleep(50);
-        Assert(Get(done));
-    }
-
-    private static void Assert(bool condition)
-    {
-        Xunit.Assert.True(condition, "timed out");
+        Xunit.Assert.True(Get(done), "timed out");
     }
 
     public static string Read(string file)
@@ -174,17 +169,6 @@ static class Phone
     public static string Text(Control c)
     {
         return Get(() => Regex.Replace(c.Text, @"\s+", " ").Trim());
-    }
-
-    /// <summary>The label or button whose text fits the pattern, anywhere on the form.</summary>
-    public static T Find<T>(Control parent, string pattern) where T : Control
-    {
-        return Get(() => All(parent).OfType<T>().First(c => Regex.IsMatch(c.Text, pattern)));
-    }
-
-    private static IEnumerable<Control> All(Control parent)
-    {
-        return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
     }
 
     private static void AnswerMessageBoxes()
