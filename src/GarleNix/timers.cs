@@ -70,14 +70,14 @@ namespace GarleNix
             for (int i = 0; i < callLog.Count; i++)
             {
                 TimeSpan length = callLog[i].EndTime - callLog[i].StartTime;
+                if (i == 0)
+                    this.values[0].Text = length.ToString();
                 if (callLog[i].CallType == CallType.Outgoing)
                     outgoing += length;
                 else if (callLog[i].CallType == CallType.Incoming)
                     incoming += length;
                 all += length;
             }
-            if (callLog.Count > 0)
-                this.values[0].Text = (callLog[0].EndTime - callLog[0].StartTime).ToString();
             this.values[1].Text = outgoing.ToString();
             this.values[2].Text = incoming.ToString();
             this.values[3].Text = all.ToString();
