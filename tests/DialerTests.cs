@@ -149,18 +149,21 @@ public class DialerTests
     }
 
     [Fact]
-    public void Back_on_the_dialer_it_resets_to_the_newest_last_call()
+    public void Back_on_the_dialer_it_resets_to_the_newest_last_call_and_searches_again()
     {
         Phone.Reset(Contacts, Calls);
         Dialer d = new Dialer(6);
-        d.Type("52");
+        d.Type("12");
+        Assert.Equal("SMS", d.Names()[2]);
         Phone.Press(d.Keys[10]);
         Phone.Focus(d.Form);
         Assert.Equal("", d.Number);
         Assert.Equal(new[] { "", "", "" }, d.Names());
         Assert.True(d.LastCallShown);
-        Assert.Equal("52", Phone.Text(Phone.Field<Label>(d.Form, "Operator")));
+        Assert.Equal("12", Phone.Text(Phone.Field<Label>(d.Form, "Operator")));
         Assert.Equal("Last Call (Outgoing):", Phone.Text(Phone.Field<Label>(d.Form, "lastCallTxt")));
+        d.Type("5");
+        Assert.Equal(new[] { "Lana Cohen", "Kamal Aziz", "John Smith" }, d.Names());
     }
 
     [Fact]

@@ -101,6 +101,7 @@ namespace GarleNix
 			this.menuItem2.Click += new System.EventHandler(this.exit_Click);
 			this.menuItem4.Text = "Call Timers";
 			this.menuItem4.Click += new System.EventHandler(this.menuItem4_Click);
+			this.ClientSize = new System.Drawing.Size(240, 274);
 			this.Menu = this.mainMenu1;
 			this.Text = "ExtPhone";
 			this.Load += new System.EventHandler(this.Form1_Load);
@@ -306,6 +307,7 @@ namespace GarleNix
 		private void gotFocus(object sender,EventArgs e)
 		{
 			phoneNum.Text="";
+			disbleSearch=false;
 
             panel1.Hide();
 			lastCallPanel.Show();
