@@ -85,6 +85,7 @@ namespace GarleNix
 			// toolBar1
 			// 
 			this.toolBar1.Buttons.Add(this.toolBarButton1);
+			this.toolBar1.Dock = System.Windows.Forms.DockStyle.Bottom;
 			this.toolBar1.ImageList = this.imageList1;
 			this.toolBar1.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.toolBar1_ButtonClick);
 			// 
@@ -139,6 +140,7 @@ namespace GarleNix
 			// toolBar1
 			// 
 			this.toolBar1.Parent = this;
+			this.ClientSize = new System.Drawing.Size(240, 289);
 			this.Text = "Details";
 			this.Load += new System.EventHandler(this.detailsForm_Load);
 

@@ -93,7 +93,7 @@ namespace GarleNix
             // saveDialer
             // 
             this.saveDialer.Location = new System.Drawing.Point(8, 216);
-            this.saveDialer.Size = new System.Drawing.Size(218, 20);
+            this.saveDialer.Size = new System.Drawing.Size(218, 24);
             this.saveDialer.Text = "Save Dialer Layout";
             this.saveDialer.Click += new System.EventHandler(this.saveDialer_Click);
             // 
@@ -108,13 +108,14 @@ namespace GarleNix
             // smsSave
             // 
             this.smsSave.Location = new System.Drawing.Point(8, 218);
-            this.smsSave.Size = new System.Drawing.Size(216, 20);
+            this.smsSave.Size = new System.Drawing.Size(216, 24);
             this.smsSave.Text = "Save Sms Layout";
             this.smsSave.Click += new System.EventHandler(this.smsSave_Click);
             // 
             // toolBar1
             // 
             this.toolBar1.Buttons.Add(this.toolBarButton1);
+            this.toolBar1.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.toolBar1.ImageList = this.imageList1;
             this.toolBar1.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.toolBar1_ButtonClick);
             // 
@@ -144,6 +145,7 @@ namespace GarleNix
             // 
             // Lang
             // 
+            this.ClientSize = new System.Drawing.Size(240, 296);
             this.Controls.Add(this.layout);
             this.Controls.Add(this.toolBar1);
             this.Text = "Language";
