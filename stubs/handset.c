@@ -248,7 +248,7 @@ int32_t PhoneOpenCallLog(calllog **handle)
 {
     calllog *log = calloc(1, sizeof *log);
     log->count = read_lines("calls.txt", &log->lines);
-    if (log->count <= 0) {
+    if (log->count < 0) {
         free(log);
         return E_FAIL;
     }

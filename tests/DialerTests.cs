@@ -6,7 +6,7 @@ using Xunit;
 
 public class DialerTests
 {
-    public const string Contacts = "Lana,Cohen,0503333333,,\nKamal,Aziz,,,0774444444\nJohn,Smith,0501234567,,\n" +
+    public const string Contacts = "Lana,Cohen,0503333333,,\nKamal,Aziz,,,077 4444444\nJohn,Smith,0501234567,,\n" +
         "Jane,Doe,0505555555,,\nLancelot,Lake,0506666666,,\nKa,Lo,0507777777,,\nNobody,Nonumber,,,\n";
     public const string Calls = "Incoming,2026-12-13 08:00:00,2026-12-13 08:03:30,0501234567,John Smith\n";
 
@@ -25,6 +25,20 @@ public class DialerTests
         Assert.Equal("0501234567", Phone.Text(Phone.Field<Label>(d.Form, "Operator")));
         Assert.Equal("Last Call (Incoming):", Phone.Text(Phone.Field<Label>(d.Form, "lastCallTxt")));
         Assert.Equal("08:00:00 - 08:03:30 (03:30)", Phone.Text(Phone.Field<Label>(d.Form, "lastCallTime")));
+
+        Phone.Reset(null, "");
+        d = new Dialer();
+        Assert.False(d.LastCallShown);
+    }
+
+    [Fact]
+    public void Digits_typed_while_contacts_load_search_the_whole_list()
+    {
+        Phone.Reset(string.Concat(Enumerable.Repeat("Nobody,Here,0500000000,,\n", 20000)) + "Lana,Cohen,0503333333,,\n");
+        GarleNix.Form1 form = Phone.Get(() => new GarleNix.Form1());
+        Phone.Do(() => form.Show());
+        Phone.Press(Phone.Field<ButtonEx[]>(form, "btnArray")[5]);
+        Assert.Equal("Lana Cohen", Phone.Text(Phone.Field<ButtonEx[]>(form, "namesArray")[0]));
     }
 
     [Fact]

@@ -47,6 +47,8 @@ public class ScreensTests
         Phone.Press(Row(f, "smsPanel", 2));
         Assert.True(Phone.Get(() => f.IsDisposed));
         Assert.Equal("0774444444", Phone.Text(Phone.Field<Label>(Phone.Open<smsForm>(), "num")));
+        Phone.Press(Phone.Field<ButtonEx>(Phone.Open<smsForm>(), "send"));
+        Assert.Equal("0774444444,report,\n", Phone.Read("outbox.txt"));
     }
 
     [Fact]
@@ -254,6 +256,6 @@ public class ScreensTests
         System.IO.File.WriteAllText(System.IO.Path.Combine(Phone.Handset, "number.txt"), "+972501234567\n");
         System.IO.File.WriteAllText(System.IO.Path.Combine(Phone.Handset, "provider.txt"), "Orange\n");
         Assert.Equal("+972501234567", Microsoft.Wireless.Sim.GetPhoneNumber().Address);
-        Assert.Equal("Orange", Microsoft.Wireless.Sim.GetServiceProvider().TrimEnd('\0'));
+        Assert.Equal("Orange", Microsoft.Wireless.Sim.GetServiceProvider());
     }
 }

@@ -244,7 +244,7 @@ namespace GarleNix
 			this.showLastCall();
 			this.Show();
             // Contacts load on a worker thread after the form is shown, so searches made before it
-            // finishes see a partial or empty list.
+            // finishes wait for the whole list.
             ThreadStart job = new ThreadStart(this.lddCont);
             Thread cont = new Thread(job);
             cont.Start();
@@ -285,9 +285,10 @@ namespace GarleNix
                         case '#': disbleSearch = true; break;
                         case '*': disbleSearch = true; break;
                         case '+': disbleSearch = true; break;
-                        // Any character other than digits, #, * and + abandons the paste and
-                        // leaves the clipboard untouched.
+                        // Any character other than digits, #, * and + abandons the paste, turns
+                        // the search back on and leaves the clipboard untouched.
                         default:
+                            disbleSearch = false;
                             return;
                     }
                 }
@@ -356,9 +357,11 @@ namespace GarleNix
             CallLog callLog;
             try
             {
-                // If the call log cannot be opened, the typed-number panel is shown instead of the
-                // last call.
+                // If the call log cannot be opened or is empty, the typed-number panel is shown
+                // instead of the last call.
                 callLog = new CallLog();
+                if (callLog.Count == 0)
+                    throw new IndexOutOfRangeException();
             }
             catch
             {
@@ -397,6 +400,7 @@ namespace GarleNix
             }
 
             this.Operator.Text = lName;
+            this.Operator.Tag = callLog[0].Number;
 
             this.lastCallTxt.Text = "Last Call (" + callLog[0].CallType + "):";
 
@@ -417,12 +421,13 @@ namespace GarleNix
             }
             this.numName.Text = fName;
 
-            // The duration is end minus start as times of day, so a call crossing midnight gives a
-            // negative span.
+            // The duration is end minus start in minutes and seconds, so an hour and five minutes
+            // shows as 65:00.
+            TimeSpan length = callLog[0].EndTime.Subtract(callLog[0].StartTime);
             this.lastCallTime.Text =
                 callLog[0].StartTime.ToLocalTime().TimeOfDay + " - " +
                 callLog[0].EndTime.ToLocalTime().TimeOfDay + " (" +
-                callLog[0].EndTime.ToLocalTime().TimeOfDay.Subtract(callLog[0].StartTime.ToLocalTime().TimeOfDay).ToString().Remove(0, 3) + ")";
+                String.Format("{0:00}:{1:00}", (int)length.TotalMinutes, length.Seconds) + ")";
 
             this.lastCallTimeFlag = callLog[0].StartTime.ToLocalTime().TimeOfDay.ToString();
             lastCallPanel.Show();
@@ -504,7 +509,7 @@ namespace GarleNix
 			// the typed one.
 			if(this.lastCallPanel.Visible)
 			{
-				k=this.Operator.Text;
+				k=(string)this.Operator.Tag;
 			}
 			Microsoft.Wireless.Phone.MakeCall(k);
 		}
@@ -621,31 +626,35 @@ namespace GarleNix
 
 		private void lddCont()
 		{
-            
-            this.myListFull.Clear();
-			this.app.Logon();
-			// folderContactsConst (10) is passed here as the default folder id.
-			this.poicContactsCollection=this.app.GetDefaultFolder(Form1.folderContactsConst).Items;
-            for (int i = 0; i < poicContactsCollection.Count; i++)
+			// Loads run one at a time, and a search waits for a load to end, so neither sees the
+			// list while it is being filled.
+			lock(this.myListFull)
 			{
-				// The collection is indexed from 1, so item i+1 is read.
-				this.pa=(PocketOutlook.Contact) this.poicContactsCollection.Item(i+1);
-
-				string fName=pa.FirstName.Trim();
-				string lName=pa.LastName.Trim();
-				string bNum=pa.BusinessTelephoneNumber;
-				string hNum=pa.HomeTelephoneNumber;
-				string mNum=pa.MobileTelephoneNumber;
-				// Contacts with no mobile, home or business number are skipped and can never be
-				// matched.
-				if(mNum=="" && hNum=="" && bNum=="")
+				this.myListFull.Clear();
+				this.app.Logon();
+				// folderContactsConst (10) is passed here as the default folder id.
+				this.poicContactsCollection=this.app.GetDefaultFolder(Form1.folderContactsConst).Items;
+				for (int i = 0; i < poicContactsCollection.Count; i++)
 				{
-					continue;
+					// The collection is indexed from 1, so item i+1 is read.
+					this.pa=(PocketOutlook.Contact) this.poicContactsCollection.Item(i+1);
+
+					string fName=pa.FirstName.Trim();
+					string lName=pa.LastName.Trim();
+					string bNum=pa.BusinessTelephoneNumber;
+					string hNum=pa.HomeTelephoneNumber;
+					string mNum=pa.MobileTelephoneNumber;
+					// Contacts with no mobile, home or business number are skipped and can never be
+					// matched.
+					if(mNum=="" && hNum=="" && bNum=="")
+					{
+						continue;
+					}
+					contactsStruct tc=new contactsStruct(fName,lName,mNum,hNum,bNum);
+					this.myListFull.Add(tc);
 				}
-				contactsStruct tc=new contactsStruct(fName,lName,mNum,hNum,bNum);
-                this.myListFull.Add(tc);
-            }
-            this.app.Logoff();
+				this.app.Logoff();
+			}
 		}
 
 		/// <summary>
@@ -671,6 +680,7 @@ namespace GarleNix
 				numArr[i]=this.phoneNum.Text.Substring(i, 1);
 			}
 
+            lock (myListFull)
             foreach (contactsStruct ct in myListFull)
 			{
 				int count=0, count2=0;

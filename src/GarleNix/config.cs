@@ -124,6 +124,7 @@ namespace GarleNix
             this.smsAbc.SelectedItem = eArray.GetValue("smsAbc").ToString();
             this.chByLast.Checked = Convert.ToBoolean(eArray.GetValue("chByLast"));
             this.smsReport.Checked = eArray.GetValue("smsReport").ToString() == "Yes";
+            eArray.Close();
 		}
 
 		private void save_Click(object sender, System.EventArgs e)
@@ -135,6 +136,7 @@ namespace GarleNix
                 eArray.SetValue("smsAbc", this.smsAbc.Text);
                 eArray.SetValue("chByLast", this.chByLast.Checked ? 1 : 0);
                 eArray.SetValue("smsReport", this.smsReport.Checked ? "Yes" : "No");
+                eArray.Close();
                 global.getConfig();
                 MessageBox.Show("Configuration Saved.","Saved",MessageBoxButtons.OK,MessageBoxIcon.Information,MessageBoxDefaultButton.Button1);
             }

@@ -243,6 +243,7 @@ namespace GarleNix
                 }
                 dialabc=dialabc+"10,11,12";
                 eArray.SetValue("other",dialabc);
+                eArray.Close();
                 MessageBox.Show("Configuration Saved.","Saved",MessageBoxButtons.OK,MessageBoxIcon.Information,MessageBoxDefaultButton.Button1);
             }
             catch
@@ -273,6 +274,7 @@ namespace GarleNix
                     }
                 }
                 eArray.SetValue("otherSms",smsabc);
+                eArray.Close();
                 MessageBox.Show("Configuration Saved.","Saved",MessageBoxButtons.OK,MessageBoxIcon.Information,MessageBoxDefaultButton.Button1);
             }
             catch

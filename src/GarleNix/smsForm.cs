@@ -30,7 +30,7 @@ namespace GarleNix
 		public smsForm(string numberr)
 		{
 			// The number is only trimmed here. Inner spaces are stripped for display in the load
-			// handler but still go into the sent number.
+			// handler and again when sending.
 			number = numberr.Trim();
 			InitializeComponent();
 		}
@@ -258,7 +258,10 @@ namespace GarleNix
 				   string s = rKey.GetValue(Global.global.whichAbcSms).ToString();
 				   Global.global.abcFull = s.Split(',');
 				   Global.global.capsAbc = rKey.GetValue("capsSigns").ToString();
+				   rKey.Close();
                    getBtnText();
+				   // Keys 0-9 follow the caps state, which the switch keeps.
+				   loadAbc();
 				   panel1.Update();
 			}
 			catch
@@ -389,9 +392,9 @@ namespace GarleNix
 		private void snd (object sender, EventArgs e)
 		{
 			sound.Sound.Play("\\Windows\\Voicebeep.wav");
-			// A leading '+' becomes the "00" prefix, so "+1" is sent as "001". Every '+' in the
-			// number is replaced, not only the first.
-			Microsoft.Wireless.SMS.SendMessage(number.Replace("+", "00"), txt.Text);
+			// Spaces are dropped, and a leading '+' becomes the "00" prefix, so "+1" is sent as
+			// "001". Every '+' in the number is replaced, not only the first.
+			Microsoft.Wireless.SMS.SendMessage(number.Replace(" ", "").Replace("+", "00"), txt.Text);
 				this.Dispose();
                 this.Close(); 
 				Global.global.showParent();

@@ -51,6 +51,7 @@ namespace Global
                 String abcStr3 = eArray.GetValue("otherSms").ToString();
                 global.smsLang = abcStr3.Split(',');
                 global.globNotify = eArray.GetValue("smsReport").ToString();
+                eArray.Close();
             }
             catch
             {

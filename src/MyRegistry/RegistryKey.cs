@@ -44,5 +44,10 @@ namespace MyRegistry
         {
             key.SetValue(name, value);
         }
+
+        public void Close()
+        {
+            key.Close();
+        }
     }
 }

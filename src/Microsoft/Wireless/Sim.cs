@@ -68,8 +68,8 @@ namespace Microsoft.Wireless
 		/// </summary>
 		public static string GetServiceProvider()
 		{
-			// Every native call returns zero on success; any other value throws. SimDeinitialize
-			// is reached only after a successful read.
+			// Every native call returns zero on success; any other value throws, after
+			// SimDeinitialize once the SIM is initialized.
 			IntPtr phSim;
 			IntPtr rc = Sim.SimInitialize(IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, out phSim);
 			if (rc != IntPtr.Zero)
@@ -83,6 +83,7 @@ namespace Microsoft.Wireless
 			rc = SimGetRecordInfo(phSim, (IntPtr)SERVICE_PROVIDER, ref simRecord);
 			if(rc != IntPtr.Zero)
 			{
+				SimDeinitialize(phSim);
 				throw new Exception("Could not read the service provider information from the SIM");
 			}
 			
@@ -93,12 +94,12 @@ namespace Microsoft.Wireless
 				(IntPtr)sreBuffer.Length,ref bytesRead);
 			if(rc != IntPtr.Zero)
 			{
+				SimDeinitialize(phSim);
 				throw new Exception("Could not read the service provider from the SIM");
 			}
 			
-			// Only bytes from 0x14 to 0x7C are kept. temps keeps its full length, so each dropped
-			// byte leaves a NUL at the end; for example, 17 bytes read with 12 kept gives 12 chars
-			// plus 5 NULs.
+			// Only bytes from 0x14 to 0x7C are kept, and only the count kept is decoded; for
+			// example, 17 bytes read with 12 kept gives 12 chars.
 			byte[] temps = new byte[(int)bytesRead];
 			int count=0;
 			for (int i=0;i<(int)bytesRead;i++)
@@ -110,7 +111,7 @@ namespace Microsoft.Wireless
 				}
 			}
 			SimDeinitialize(phSim);
-			return Encoding.ASCII.GetString(temps,0,temps.Length);
+			return Encoding.ASCII.GetString(temps,0,count);
 		}
 	}
 }
