@@ -410,8 +410,8 @@ namespace GarleNix
 		protected override void OnKeyDown(KeyEventArgs e)
         {
             Keys key = e.KeyCode;
-            // Hardware key 134 closes the form the same way Dismiss does.
-            if((int)key == 134)
+            // The F23 hardware key closes the form the same way Dismiss does.
+            if(key == Keys.F23)
             {
                 this.Dispose(); 
                 this.Close(); 
