@@ -236,7 +236,7 @@ namespace GarleNix
 				namesArray[i].TextAlign=OpenNETCF.Drawing.ContentAlignment.MiddleLeft;
 				namesArray[i].BackgroundImagePressed=new Bitmap(Global.global.path+"Skin/spd_dlrbtnd.gif");
 				namesArray[i].Font = new System.Drawing.Font("Rockwell Condensed", 9.0F, System.Drawing.FontStyle.Bold);
-				namesArray[i].ForeColor = System.Drawing.Color.FromArgb(((System.Byte)(255)), ((System.Byte)(255)), ((System.Byte)(255)));
+				namesArray[i].ForeColor = System.Drawing.Color.FromArgb(255, 255, 255);
 				namesArray[i].BorderStyle=System.Windows.Forms.BorderStyle.None;
 				namesArray[i].Click+= new EventHandler(this.nameClick);
 				namesArray[i].Parent=contactsPad;
@@ -389,17 +389,17 @@ namespace GarleNix
                 fName = callLog[0].Name;
             }
 
-            string lName;
+            string number;
             if (callLog[0].Number == null)
             {
-                lName = "Unknown Number";
+                number = "Unknown Number";
             }
             else
             {
-                lName = callLog[0].Number;
+                number = callLog[0].Number;
             }
 
-            this.Operator.Text = lName;
+            this.Operator.Text = number;
             this.Operator.Tag = callLog[0].Number;
 
             this.lastCallTxt.Text = "Last Call (" + callLog[0].CallType + "):";
@@ -451,7 +451,7 @@ namespace GarleNix
 				btnArray[i/2].BackgroundImage=new Bitmap(Global.global.path+"Skin/number.gif");
 				btnArray[i/2].BackgroundImagePressed=new Bitmap(Global.global.path+"Skin/numberd.gif");
 				btnArray[i/2].Font = new System.Drawing.Font("Rockwell Condensed", 10.0F, System.Drawing.FontStyle.Bold);
-				btnArray[i/2].ForeColor = System.Drawing.Color.FromArgb(((System.Byte)(255)), ((System.Byte)(255)), ((System.Byte)(255)));
+				btnArray[i/2].ForeColor = System.Drawing.Color.FromArgb(255, 255, 255);
 				btnArray[i/2].Parent=this.numPad;
 
 				// Only buttons 0 to 9 (i<20) are keypad digits. Their label comes from abc at the
@@ -473,16 +473,14 @@ namespace GarleNix
 			// A long press on 0 opens contextMenu2, whose popup appends "+".
 			btnArray[0].ContextMenu=this.contextMenu2;
 
-            // The same constant 10 is both this Call button's index and the Outlook folder id
-            // passed to GetDefaultFolder. Changing it moves both.
-            btnArray[folderContactsConst].Click += new EventHandler(this.call);
-			btnArray[folderContactsConst].Text="Call";
-			btnArray[folderContactsConst].Size=new System.Drawing.Size(84, 41);
-			btnArray[folderContactsConst].BackgroundImage=new Bitmap(Global.global.path+"Skin/call.gif");
-			btnArray[folderContactsConst].BackgroundImagePressed=new Bitmap(Global.global.path+"Skin/end.gif");
+            btnArray[10].Click += new EventHandler(this.call);
+			btnArray[10].Text="Call";
+			btnArray[10].Size=new System.Drawing.Size(84, 41);
+			btnArray[10].BackgroundImage=new Bitmap(Global.global.path+"Skin/call.gif");
+			btnArray[10].BackgroundImagePressed=new Bitmap(Global.global.path+"Skin/end.gif");
 			// This button is added to contactsPad before the name buttons are. So contactsPad
 			// index 0 is Call and names sit at 1 to 3, which nameClick relies on.
-			btnArray[folderContactsConst].Parent=this.contactsPad;
+			btnArray[10].Parent=this.contactsPad;
 
 			btnArray[11].Click+= new EventHandler(this.pound);
 			btnArray[11].Text="#";
@@ -637,7 +635,7 @@ namespace GarleNix
 				for (int i = 0; i < poicContactsCollection.Count; i++)
 				{
 					// The collection is indexed from 1, so item i+1 is read.
-					this.pa=(PocketOutlook.Contact) this.poicContactsCollection.Item(i+1);
+					this.pa=this.poicContactsCollection.Item(i+1);
 
 					string fName=pa.FirstName.Trim();
 					string lName=pa.LastName.Trim();
