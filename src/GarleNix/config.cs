@@ -119,24 +119,24 @@ namespace GarleNix
 
 		private void config_Load(object sender, System.EventArgs e)
 		{
-            RegistryKey eArray = Registry.LocalMachine.OpenSubKey("ControlPanel\\ExtendedPhone");
-            this.dialerAbc.SelectedItem = eArray.GetValue("dialerAbc").ToString();
-            this.smsAbc.SelectedItem = eArray.GetValue("smsAbc").ToString();
-            this.chByLast.Checked = Convert.ToBoolean(eArray.GetValue("chByLast"));
-            this.smsReport.Checked = eArray.GetValue("smsReport").ToString() == "Yes";
-            eArray.Close();
+            RegistryKey registryKey = Registry.LocalMachine.OpenSubKey("ControlPanel\\ExtendedPhone");
+            this.dialerAbc.SelectedItem = registryKey.GetValue("dialerAbc").ToString();
+            this.smsAbc.SelectedItem = registryKey.GetValue("smsAbc").ToString();
+            this.chByLast.Checked = Convert.ToBoolean(registryKey.GetValue("chByLast"));
+            this.smsReport.Checked = registryKey.GetValue("smsReport").ToString() == "Yes";
+            registryKey.Close();
 		}
 
 		private void save_Click(object sender, System.EventArgs e)
 		{
             try
             {
-                RegistryKey eArray = Registry.LocalMachine.OpenSubKey("ControlPanel\\ExtendedPhone", true);
-                eArray.SetValue("dialerAbc", this.dialerAbc.Text);
-                eArray.SetValue("smsAbc", this.smsAbc.Text);
-                eArray.SetValue("chByLast", this.chByLast.Checked ? 1 : 0);
-                eArray.SetValue("smsReport", this.smsReport.Checked ? "Yes" : "No");
-                eArray.Close();
+                RegistryKey registryKey = Registry.LocalMachine.OpenSubKey("ControlPanel\\ExtendedPhone", true);
+                registryKey.SetValue("dialerAbc", this.dialerAbc.Text);
+                registryKey.SetValue("smsAbc", this.smsAbc.Text);
+                registryKey.SetValue("chByLast", this.chByLast.Checked ? 1 : 0);
+                registryKey.SetValue("smsReport", this.smsReport.Checked ? "Yes" : "No");
+                registryKey.Close();
                 global.getConfig();
                 MessageBox.Show("Configuration Saved.","Saved",MessageBoxButtons.OK,MessageBoxIcon.Information,MessageBoxDefaultButton.Button1);
             }

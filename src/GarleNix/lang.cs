@@ -235,15 +235,15 @@ namespace GarleNix
 		{
             try
             {
-                MyRegistry.RegistryKey eArray=MyRegistry.Registry.LocalMachine.OpenSubKey("ControlPanel\\ExtendedPhone",true);
+                MyRegistry.RegistryKey registryKey=MyRegistry.Registry.LocalMachine.OpenSubKey("ControlPanel\\ExtendedPhone",true);
                 string dialabc="";
                 for(int loop=0;loop<10;loop++)
                 {
                     dialabc=dialabc+this.dialerArray[loop].Text+this.dialerAbc[loop].Text+',';
                 }
                 dialabc=dialabc+"10,11,12";
-                eArray.SetValue("other",dialabc);
-                eArray.Close();
+                registryKey.SetValue("other",dialabc);
+                registryKey.Close();
                 MessageBox.Show("Configuration Saved.","Saved",MessageBoxButtons.OK,MessageBoxIcon.Information,MessageBoxDefaultButton.Button1);
             }
             catch
@@ -263,7 +263,7 @@ namespace GarleNix
 		{
             try
             {
-                MyRegistry.RegistryKey eArray=MyRegistry.Registry.LocalMachine.OpenSubKey("ControlPanel\\ExtendedPhone",true);
+                MyRegistry.RegistryKey registryKey=MyRegistry.Registry.LocalMachine.OpenSubKey("ControlPanel\\ExtendedPhone",true);
                 string smsabc="";
                 for(int loop=0;loop<36;loop++)
                 {
@@ -273,8 +273,8 @@ namespace GarleNix
                         smsabc=smsabc+',';
                     }
                 }
-                eArray.SetValue("otherSms",smsabc);
-                eArray.Close();
+                registryKey.SetValue("otherSms",smsabc);
+                registryKey.Close();
                 MessageBox.Show("Configuration Saved.","Saved",MessageBoxButtons.OK,MessageBoxIcon.Information,MessageBoxDefaultButton.Button1);
             }
             catch

@@ -35,23 +35,19 @@ namespace Global
         {
             try
             {
-                MyRegistry.RegistryKey eArray = MyRegistry.Registry.LocalMachine.OpenSubKey("ControlPanel\\ExtendedPhone");
-                global.whichAbc = eArray.GetValue("dialerAbc").ToString();
-                global.checkByLast = Convert.ToBoolean(eArray.GetValue("chByLast"));
+                MyRegistry.RegistryKey registryKey = MyRegistry.Registry.LocalMachine.OpenSubKey("ControlPanel\\ExtendedPhone");
+                global.whichAbc = registryKey.GetValue("dialerAbc").ToString();
+                global.checkByLast = Convert.ToBoolean(registryKey.GetValue("chByLast"));
                 // The value named by "dialerAbc" holds the name of another value, so whichAbc must
                 // be read first. The same applies to "smsAbc".
-                String abcStr = eArray.GetValue(global.whichAbc).ToString();
-                global.abc = abcStr.Split(',');
-                global.whichAbcSms = eArray.GetValue("smsAbc").ToString();
-                String abcStr1 = eArray.GetValue(global.whichAbcSms).ToString();
-                global.abcFull = abcStr1.Split(',');
-                global.capsAbc = eArray.GetValue("capsSigns").ToString();
-                String abcStr2 = eArray.GetValue("other").ToString();
-                global.OtherDialerKeys = abcStr2.Split(',');
-                String abcStr3 = eArray.GetValue("otherSms").ToString();
-                global.smsLang = abcStr3.Split(',');
-                global.globNotify = eArray.GetValue("smsReport").ToString();
-                eArray.Close();
+                global.abc = registryKey.GetValue(global.whichAbc).ToString().Split(',');
+                global.whichAbcSms = registryKey.GetValue("smsAbc").ToString();
+                global.abcFull = registryKey.GetValue(global.whichAbcSms).ToString().Split(',');
+                global.capsAbc = registryKey.GetValue("capsSigns").ToString();
+                global.OtherDialerKeys = registryKey.GetValue("other").ToString().Split(',');
+                global.smsLang = registryKey.GetValue("otherSms").ToString().Split(',');
+                global.globNotify = registryKey.GetValue("smsReport").ToString();
+                registryKey.Close();
             }
             catch
             {
