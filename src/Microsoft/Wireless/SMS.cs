@@ -63,12 +63,11 @@ namespace Microsoft.Wireless
                      {
                          pSMSDetails.MessageOptions = TextProviderMessageOptions.StatusReport;
                      }
-					 byte[] tempStr=Encoding.Unicode.GetBytes(sMessage);
-					 int ii = tempStr.Length;
+					 byte[] messageBytes=Encoding.Unicode.GetBytes(sMessage);
 					 // The provider-specific block size is fixed at 164 bytes. The delivery option
 					 // is always SMS_OPTION_DELIVERY_NONE, whatever the setting.
-					 rc=SmsSendMessage(phandle, IntPtr.Zero, (IntPtr)destAddr, IntPtr.Zero,tempStr,
-						 (IntPtr)ii,(byte[])pSMSDetails, (IntPtr)164, SMS_DATA_ENCODING.SMSDE_OPTIMAL,(IntPtr) SMS_OPTION_DELIVERY_NONE,IntPtr.Zero);
+					 rc=SmsSendMessage(phandle, IntPtr.Zero, (IntPtr)destAddr, IntPtr.Zero,messageBytes,
+						 (IntPtr)messageBytes.Length,(byte[])pSMSDetails, (IntPtr)164, SMS_DATA_ENCODING.SMSDE_OPTIMAL,(IntPtr) SMS_OPTION_DELIVERY_NONE,IntPtr.Zero);
 					 if (rc != IntPtr.Zero)
 					 {
                          // The box is shown here, and the exception still propagates to the
