@@ -125,13 +125,13 @@ public class ScreensTests
     }
 
     [Fact]
-    public void Composer_dismiss_and_key_134_close_without_sending()
+    public void Composer_dismiss_and_key_F23_close_without_sending()
     {
         smsForm f = Composer("050");
         Phone.Press(Phone.Field<ButtonEx>(f, "button1"));
         Assert.True(Phone.Get(() => f.IsDisposed));
         f = Composer("050");
-        Phone.Key(f, (Keys)134);
+        Phone.Key(f, Keys.F23);
         Assert.True(Phone.Get(() => f.IsDisposed));
         Assert.Equal("", Phone.Read("outbox.txt"));
     }
